@@ -344,7 +344,7 @@ namespace ProfilesApi
         private string FormatDisplayValue(ClientTuningControl clientTuningCtrl)
         {
             uint id = clientTuningCtrl.Id;
-            decimal value = clientTuningCtrl.ProposedValue;
+            decimal value = clientTuningCtrl.DefaultValue;
             string units = clientTuningCtrl.Units;
             string enumeration = clientTuningCtrl.Enumeration;
             decimal ratio = clientTuningCtrl.Ratio;
@@ -447,8 +447,7 @@ namespace ProfilesApi
                     var setting = new ClientTuningProfile.ControlSetting();
                     setting.Id = clientTuningCtrl.Id;
                     setting.Name = clientTuningCtrl.Name;
-                    // Value holds the control's default, while DisplayValue is formatted from
-                    // ProposedValue.
+                    // Value holds the control's default, and DisplayValue is formatted from it.
                     setting.Value = clientTuningCtrl.DefaultValue.ToString();
                     setting.DisplayValue = FormatDisplayValue(clientTuningCtrl);
                     setting.Units = clientTuningCtrl.Units;

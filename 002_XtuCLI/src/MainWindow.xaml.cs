@@ -9,6 +9,7 @@ namespace XtuCLI
     using System.Windows.Threading;
     using XtuCLI.Helpers;
     using XtuCLI.Model;
+    using XtuCLI.ViewModel;
     using System.Windows.Media.Animation;
     using Media = System.Windows.Media;
     using SWS = System.Windows.Shapes;
@@ -37,6 +38,7 @@ namespace XtuCLI
         public MainWindow()
         {
             this.InitializeComponent();
+            this.DataContext = new ViewModelMain();
 
             benchLib.Initialize();
 
@@ -50,6 +52,8 @@ namespace XtuCLI
             SpinnerGrid.Visibility = Visibility.Hidden;
             // Subscribe before monitoring starts so no completed run is missed.
             this.benchLib.BenchmarkfullRunCompleted += this.CaptureBenchResults;
+            this.benchLib.BenchmarkRunStarted += this.OnBenchControlStart;
+            this.benchLib.BenchmarkRunFailed += this.OnBenchmarkingRunningFail;
 
             monitor = new MonitorInfo();
 
