@@ -14,7 +14,7 @@ namespace Intel.Overclocking.SDK.Tuning
         public string Units { get; internal set; }
         public decimal DefaultValue { get; internal set; }
         public decimal ActiveValue { get; internal set; }
-        public decimal ProposedValue { get; internal set; }
+        internal decimal ProposedValue { get; set; }
         /// <summary>In ascending order.</summary>
         public List<decimal> SupportedValues { get; internal set; }
         public bool ReadOnly { get; internal set; }
@@ -43,7 +43,6 @@ namespace Intel.Overclocking.SDK.Tuning
 
     public class ClientTuningProposalResult
     {
-        public uint Id { get; internal set; }
         /// <summary>The value was accepted, and takes effect only after a reboot.</summary>
         public bool RebootRequired { get; internal set; }
     }
@@ -125,7 +124,7 @@ namespace Intel.Overclocking.SDK.Tuning
                     continue;
                 }
                 control.ProposedValue = proposal.Value;
-                results.Add(new ClientTuningProposalResult { Id = control.Id, RebootRequired = control.RequiresReboot });
+                results.Add(new ClientTuningProposalResult { RebootRequired = control.RequiresReboot });
             }
         }
 
