@@ -91,6 +91,7 @@ namespace Intel.Overclocking.SDK.Tuning
             Control(29, "1 Active Core", "x", 30, 8, 50),
             Control(41, "Processor Graphics Ratio Limit", "x", 22, 0, 60),
             Control(48, "Turbo Power Limit", "W", 65, 15, 200),
+            Control(34, "Processor Core IccMax", "A", decimal.MaxValue, 64, 1024, ratio: 0.25m),
             Control(74, "Per Core Tuning", "", 0, 0, 1, enumeration: "Disabled|Enabled"),
             Control(95, "Max Non-Turbo Ratio", "x", 24, 24, 24, readOnly: true),
             Control(120, "Memory Multiplier", "x", 24, 16, 40, requiresReboot: true)
@@ -139,11 +140,14 @@ namespace Intel.Overclocking.SDK.Tuning
         }
 
         private static ClientTuningControl Control(uint id, string name, string units, decimal defaultValue, decimal min, decimal max,
-            string enumeration = null, bool readOnly = false, bool requiresReboot = false)
+            string enumeration = null, bool readOnly = false, bool requiresReboot = false, decimal ratio = 0)
         {
             var supported = new List<decimal>();
             for (decimal value = min; value <= max; value++)
                 supported.Add(value);
+            // decimal.MaxValue marks a control left on automatic, offered beside its range.
+            if (defaultValue == decimal.MaxValue)
+                supported.Add(defaultValue);
             return new ClientTuningControl
             {
                 Id = id,
@@ -156,6 +160,7 @@ namespace Intel.Overclocking.SDK.Tuning
                 ReadOnly = readOnly,
                 Enabled = true,
                 Enumeration = enumeration,
+                Ratio = ratio,
                 RequiresReboot = requiresReboot
             };
         }

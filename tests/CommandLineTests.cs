@@ -70,6 +70,9 @@ namespace XtuTests
             Assert.Contains("Tune Successful", output);
             Assert.Contains("33x", output);
             Assert.Equal(33, ActiveValue(29));
+            string file = File.ReadAllText("C:\\XTU_xmlFiles\\Control29.txt");
+            Assert.Contains("Tune Successful", file);
+            Assert.Contains("33x", file);
         }
 
         [Fact]

@@ -58,6 +58,7 @@ namespace XtuTests
             Assert.Equal("30", ratio.Value);
             Assert.Equal("30 x", ratio.DisplayValue);
             Assert.Equal("Disabled", defaults.ControlSettings.Single(s => s.Id == 74).DisplayValue);
+            Assert.Equal("Auto", defaults.ControlSettings.Single(s => s.Id == 34).DisplayValue);
 
             var saved = profiles.GetProfileSettings(fast.ToString().ToUpper(), out result);
             Assert.Equal(XtuProfileReturnCode.Success, result);

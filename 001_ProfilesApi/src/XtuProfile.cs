@@ -191,10 +191,11 @@ namespace ProfilesApi
                 // Throws FormatException for a malformed id, caught below as InvalidProfileID; a
                 // null id ends in the general catch.
                 Guid guid = new Guid(profileID);
+                // A well-formed id that then fails ends in the general catch as FailedToGetProfile.
+                result = XtuProfileReturnCode.FailedToGetProfile;
 
-                // The default id is compared as text ignoring case, since Guid.ToString gives
-                // lower-case hex.
-                if (profileID.ToLower() == defaulProfiletGuid.ToString().ToLower())
+                // The default id is compared as a Guid, so any of its text forms matches.
+                if (guid == defaulProfiletGuid)
                 {
                     var clientProfile = GetDefaultProfile();
                     if (clientProfile == null)
@@ -277,7 +278,7 @@ namespace ProfilesApi
                 }
 
                 ClientTuningProfile profile;
-                if (profileID.ToLower() == defaulProfiletGuid.ToString().ToLower())
+                if (guid == defaulProfiletGuid)
                 {
                     profile = GetDefaultProfile();
                 }
@@ -335,6 +336,7 @@ namespace ProfilesApi
             }
             catch (Exception)
             {
+                result = XtuProfileReturnCode.FailedToGetProfile;
                 return false;
             }
 
@@ -357,7 +359,7 @@ namespace ProfilesApi
                 29, 30, 31, 32, 42, 43, 96, 97, 107, 108, 218, 219, 220, 221, 222, 223, 224, 225, 59, 76, 101
             };
 
-            if (ratio != 0)
+            if (ratio != 0 && value != decimal.MaxValue)
             {
                 // Ratio scales the raw value; e.g. 30 with ratio 0.1 shows "3.000".
                 value *= ratio;

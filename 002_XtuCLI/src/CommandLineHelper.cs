@@ -89,11 +89,10 @@ namespace XtuCLI
                             if (argStrings.Count() == 5 && argStrings[1].ToLower().Equals("-id") && argStrings[3].ToLower().Equals("-v")) //Tuning with id and value {$XtuCLI -t -id 29 -v 33)
                             {
                                 // The set runs before the dump so the listing shows the value
-                                // after tuning. Both calls open Control<id>.txt with an
-                                // overwriting StreamWriter, so the file keeps only the listing,
-                                // while the console shows both outputs.
+                                // after tuning. The set overwrites Control<id>.txt and the dump
+                                // appends to it, so the file keeps both outputs, as the console does.
                                 SetTuningControlInfo(argStrings[2], argStrings[4]);
-                                DumpTuningControlInfo(argStrings[2]);
+                                DumpTuningControlInfo(argStrings[2], true);
                             }
                             else if (argStrings.Count() == 3 && argStrings[1].ToLower().Equals("-id"))//Get the control info for given id {XtuCLI -t -id 29)
                             {
@@ -301,9 +300,9 @@ namespace XtuCLI
         /// The file is named from the raw argument and is created before the id is checked, so an
         /// invalid id still leaves Control&lt;id&gt;.txt holding "Invalid Id".
         /// </summary>
-        void DumpTuningControlInfo(string controlId)
+        void DumpTuningControlInfo(string controlId, bool append = false)
         {
-            using (StreamWriter writer = new StreamWriter("C:\\XTU_xmlFiles\\Control" + controlId + ".txt"))
+            using (StreamWriter writer = new StreamWriter("C:\\XTU_xmlFiles\\Control" + controlId + ".txt", append))
             {
                 try
                 {
