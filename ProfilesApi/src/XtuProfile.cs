@@ -45,7 +45,7 @@ namespace ProfilesApi
         /// <summary>
         /// Fixed id for the built-in default profile, which the service itself does not store.
         /// </summary>
-        private static Guid defaulProfiletGuid = new Guid("{B482F422-8810-4D32-ACFE-FD4A2D93AB24}");
+        private static Guid defaultProfileGuid = new Guid("{B482F422-8810-4D32-ACFE-FD4A2D93AB24}");
         
         private bool initilizeCalled;
         private IClientLibrary clientLibrary;
@@ -89,11 +89,11 @@ namespace ProfilesApi
         /// </summary>        
         public static int GetProcessorArchitecture()
         {
-            var one = Environment.GetEnvironmentVariable("PROCESSOR_ARCHITECTURE");
-            var two = Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432");
+            var processorArchitecture = Environment.GetEnvironmentVariable("PROCESSOR_ARCHITECTURE");
+            var wow64Architecture = Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432");
             // PROCESSOR_ARCHITEW6432 is set only for a 32-bit process on a 64-bit OS, so both
             // variables are checked.
-            if ((one != null && one.Contains("64")) || (two != null && two.Contains("64")))
+            if ((processorArchitecture != null && processorArchitecture.Contains("64")) || (wow64Architecture != null && wow64Architecture.Contains("64")))
                 return 64;
             else
                 return 32;
@@ -149,7 +149,7 @@ namespace ProfilesApi
             {
                 // The default profile always comes first, even when the service holds no saved
                 // profiles.
-                profilesInfo.Add(new ProfileInfo(DefaultProfileName, defaulProfiletGuid.ToString()));
+                profilesInfo.Add(new ProfileInfo(DefaultProfileName, defaultProfileGuid.ToString()));
 
                 var clientXtuProfiles = clientLibrary.Profiles.GetProfiles();
                 foreach (var profile in clientXtuProfiles)
@@ -195,7 +195,7 @@ namespace ProfilesApi
                 result = XtuProfileReturnCode.FailedToGetProfile;
 
                 // The default id is compared as a Guid, so any of its text forms matches.
-                if (guid == defaulProfiletGuid)
+                if (guid == defaultProfileGuid)
                 {
                     var clientProfile = GetDefaultProfile();
                     if (clientProfile == null)
@@ -278,7 +278,7 @@ namespace ProfilesApi
                 }
 
                 ClientTuningProfile profile;
-                if (guid == defaulProfiletGuid)
+                if (guid == defaultProfileGuid)
                 {
                     profile = GetDefaultProfile();
                 }
@@ -364,7 +364,7 @@ namespace ProfilesApi
                 // Ratio scales the raw value; e.g. 30 with ratio 0.1 shows "3.000".
                 value *= ratio;
             }
-            string display = value.ToString("G29");
+            string display;
 
             if (ratio != 0)
             {
@@ -409,15 +409,15 @@ namespace ProfilesApi
         private ClientTuningProfile GetDefaultProfile()
         {
             ClientTuningProfile profile;
-            var _uiPlatformDetect = IoC.Resolve<IUiPlatformDetect>();
+            var uiPlatformDetect = IoC.Resolve<IUiPlatformDetect>();
 
             // Platforms reporting IsHWBOTSupported get placeholder score and temperature fields
             // and no export.
-            if (_uiPlatformDetect.IsHWBOTSupported)
+            if (uiPlatformDetect.IsHWBOTSupported)
             {
                 profile = new ClientTuningProfile()
                 {
-                    Id = defaulProfiletGuid,
+                    Id = defaultProfileGuid,
                     IsUserVisible = true,
                     Name = DefaultProfileName,
                     Order = 0,
@@ -434,7 +434,7 @@ namespace ProfilesApi
             {
                 profile = new ClientTuningProfile()
                 {
-                    Id = defaulProfiletGuid,
+                    Id = defaultProfileGuid,
                     IsUserVisible = true,
                     Name = DefaultProfileName,
                     Order = 0
@@ -455,7 +455,7 @@ namespace ProfilesApi
                     setting.Units = clientTuningCtrl.Units;
                     setting.ReadOnly = clientTuningCtrl.ReadOnly;
                     setting.Enabled = clientTuningCtrl.Enabled;
-                    setting.ProfileId = defaulProfiletGuid;
+                    setting.ProfileId = defaultProfileGuid;
 
                     profile.ControlSettings.Add(setting);
                 }
