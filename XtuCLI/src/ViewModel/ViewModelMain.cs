@@ -43,7 +43,7 @@ namespace XtuCLI.ViewModel
         private Visibility enableApplyButton;
         private string importProfileFilePath = null;
         private Visibility enableImportButton;
-        private List<XtuTuningProfile> proflieList = null;
+        private List<XtuTuningProfile> profileList = null;
         private IServiceInfoLibrary serviceInfoLibrary = ServiceInfoLibrary.Instance;
 
         #endregion
@@ -83,7 +83,7 @@ namespace XtuCLI.ViewModel
             this.TuningControls = this.tuningInfo.GetAvailableControls();
 
             this.profileInfo = new ProfileInfo();
-            this.ProflieList = this.profileInfo.GetAvailableProfiles();
+            this.ProfileList = this.profileInfo.GetAvailableProfiles();
             // Apply and Import are shown one at a time. A valid import shows Apply. A successful
             // apply or export shows Import again.
             this.EnableApplyButton = Visibility.Hidden;
@@ -137,14 +137,13 @@ namespace XtuCLI.ViewModel
 
                 // The field is set first. The derived properties then raise their own
                 // notifications, before SelectedTuneControl does.
-                var messageSelected = value;
                 this.selectedTuneControl = value;
-                this.SelectedTuneControlValue = messageSelected.ActiveValue;
-                this.SelectedTuneControlId = messageSelected.Id;
+                this.SelectedTuneControlValue = value.ActiveValue;
+                this.SelectedTuneControlId = value.Id;
                 // Min and Max come back as strings and are normalised by their setters.
-                this.SelectedTuneControlMin = messageSelected.GetMinPossibleValue();
-                this.SelectedTuneControlMax = messageSelected.GetMaxPossibleValue();
-                this.SelectedTuneControlUnits = messageSelected.Units;
+                this.SelectedTuneControlMin = value.GetMinPossibleValue();
+                this.SelectedTuneControlMax = value.GetMaxPossibleValue();
+                this.SelectedTuneControlUnits = value.Units;
                 RaisePropertyChanged("SelectedTuneControl");
             }
         }
@@ -220,16 +219,15 @@ namespace XtuCLI.ViewModel
                 // keeps the previous unit, value and limits on screen.
                 try
                 {
-                    var messageSelected = value;
-                    this.selectedMonitor = messageSelected;
-                    if (messageSelected != null)
+                    this.selectedMonitor = value;
+                    if (value != null)
                     {
-                        this.SelectedUnit = messageSelected.Units;
+                        this.SelectedUnit = value.Units;
                         // For example, Value 45.5 with unit "W" gives "45.5 W".
-                        this.SelectedMonitorValue = messageSelected.Value + " " + this.SelectedUnit;
-                        this.SelectedMonitorControlId = messageSelected.Id;
-                        this.SelectedMonitorControlMin = messageSelected.Minimum;
-                        this.SelectedMonitorControlMax = messageSelected.Maximum;
+                        this.SelectedMonitorValue = value.Value + " " + this.SelectedUnit;
+                        this.SelectedMonitorControlId = value.Id;
+                        this.SelectedMonitorControlMin = value.Minimum;
+                        this.SelectedMonitorControlMax = value.Maximum;
                     }
                     RaisePropertyChanged("SelectedMonitor");
                 }
@@ -295,14 +293,14 @@ namespace XtuCLI.ViewModel
         /// Setters and Getter for Profile 
         /// </summary>
 
-        public List<XtuTuningProfile> ProflieList
+        public List<XtuTuningProfile> ProfileList
         {
-            get => this.proflieList;
+            get => this.profileList;
 
             set
             {
-                this.proflieList = value;
-                RaisePropertyChanged("ProflieList");
+                this.profileList = value;
+                RaisePropertyChanged("ProfileList");
             }
         }
 
@@ -434,15 +432,15 @@ namespace XtuCLI.ViewModel
                 // With no path set, nothing happens.
                 if (this.ImportProfileFilePath != null)
                 {
-                    var ProfileAdd = this.profileInfo.AddProfile(this.ImportProfileFilePath.ToString());
+                    var importState = this.profileInfo.AddProfile(this.ImportProfileFilePath);
 
                     // Only a Valid result switches the buttons and reloads the list. Any other
                     // state leaves them as they were.
-                    if (ProfileAdd == ImportState.Valid)
+                    if (importState == ImportState.Valid)
                     {
                         this.EnableApplyButton = Visibility.Visible;
                         this.EnableImportButton = Visibility.Hidden;
-                        this.ProflieList = this.profileInfo.GetAvailableProfiles();
+                        this.ProfileList = this.profileInfo.GetAvailableProfiles();
                     }
 
                 }
@@ -519,12 +517,12 @@ namespace XtuCLI.ViewModel
         {
             try
             {
-                bool debugInfo;
+                bool systemReboot;
                 var tuneControl = this.SelectedTuneControl;
                 // The value to tune comes from the command parameter, not
                 // SelectedTuneControlValue. A parameter that can't convert to decimal throws and
                 // nothing is tuned.
-                if (!this.tuningInfo.Tune(tuneControl.Id, Convert.ToDecimal(value), out debugInfo))
+                if (!this.tuningInfo.Tune(tuneControl.Id, Convert.ToDecimal(value), out systemReboot))
                 {
                     // On rejection, the shown value is reset to the active value read back for the
                     // selected id. On success, it is left as entered.
