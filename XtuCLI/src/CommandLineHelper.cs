@@ -100,7 +100,7 @@ namespace XtuCLI
                             }
                             else
                             {
-                                Console.WriteLine(("insufficient arguments/Invalid arguments"));
+                                Console.WriteLine("insufficient arguments/Invalid arguments");
                                 // Info.txt is replaced on every invalid -t or -m call, so it holds
                                 // only the latest message.
                                 using (StreamWriter writer = new StreamWriter("C:\\XTU_xmlFiles\\Info.txt"))
@@ -117,7 +117,7 @@ namespace XtuCLI
                             }
                             else
                             {
-                                Console.WriteLine(("insufficient arguments/Invalid arguments"));
+                                Console.WriteLine("insufficient arguments/Invalid arguments");
                                 using (StreamWriter writer = new StreamWriter("C:\\XTU_xmlFiles\\Info.txt"))
                                 {
                                     writer.WriteLine("insufficient arguments/Invalid arguments");
@@ -136,7 +136,7 @@ namespace XtuCLI
                             break;// default
                     }
                 }
-                else { DisplayHelpOptions(); };
+                else { DisplayHelpOptions(); }
             }
             catch (Exception)
             {
@@ -193,8 +193,7 @@ namespace XtuCLI
         void DumpServiceInfo()
          {
             ServiceInfo serviceInfo = new ServiceInfo();
-            serviceInfo.GetServiceInfoList();
-            
+
             if (createXMLflag)
             {
                 using (XmlWriter writer = XmlWriter.Create("C:\\XTU_xmlFiles\\System.xml"))

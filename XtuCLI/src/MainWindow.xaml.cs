@@ -5,14 +5,9 @@ namespace XtuCLI
     using System.IO;
     using System.Threading;
     using System.Windows;
-    using System.Windows.Controls;
-    using System.Windows.Threading;
     using XtuCLI.Helpers;
     using XtuCLI.Model;
     using XtuCLI.ViewModel;
-    using System.Windows.Media.Animation;
-    using Media = System.Windows.Media;
-    using SWS = System.Windows.Shapes;
 
     /// <summary>
     /// Main Application Window. This class holds the following three GUI component
@@ -131,7 +126,7 @@ namespace XtuCLI
             this.UpdateSpinnerVisibility(false);
         }
 
-        private void CaptureBenchResults(XtuBenchmarkData benchResultsList)
+        private void CaptureBenchResults(XtuBenchmarkData benchResults)
         {
             this.Dispatcher.BeginInvoke(new ThreadStart(
             delegate ()
@@ -139,9 +134,9 @@ namespace XtuCLI
                 // The event may arrive off the UI thread, so the labels are set through the
                 // dispatcher. Values are rounded to two decimals, e.g. 4712.3456 shows as "4712.35
                 // MHz".
-                benchmarkingScore.Text = benchResultsList.BenchmarkScore + " Marks";
-                maximumFrequency.Text = System.Math.Round(benchResultsList.MaxCpuFrequency, 2) + " MHz";
-                highestCpuFrequency.Text = System.Math.Round(benchResultsList.HighestCpuTemperature, 2) + " °C";
+                benchmarkingScore.Text = benchResults.BenchmarkScore + " Marks";
+                maximumFrequency.Text = Math.Round(benchResults.MaxCpuFrequency, 2) + " MHz";
+                highestCpuFrequency.Text = Math.Round(benchResults.HighestCpuTemperature, 2) + " °C";
                 this.RunBenchmark.IsEnabled = true;
                 StopBenchmark.Visibility = Visibility.Hidden;
                 this.CompareButton.IsEnabled = true;
@@ -149,9 +144,9 @@ namespace XtuCLI
 
             // These copies run on the event's thread and can happen before the queued label update
             // above has run.
-            benchmarkRunResult.BenchmarkScore = benchResultsList.BenchmarkScore;
-            benchmarkRunResult.MaxCpuFrequency = benchResultsList.MaxCpuFrequency;
-            benchmarkRunResult.HighestCpuTemperature = benchResultsList.HighestCpuTemperature;
+            benchmarkRunResult.BenchmarkScore = benchResults.BenchmarkScore;
+            benchmarkRunResult.MaxCpuFrequency = benchResults.MaxCpuFrequency;
+            benchmarkRunResult.HighestCpuTemperature = benchResults.HighestCpuTemperature;
 
             // Dispatcher work of equal priority runs in queue order, so the scores are written
             // before the spinner is swapped back.
